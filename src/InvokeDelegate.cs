@@ -1,0 +1,7 @@
+namespace DTM5700IS.Ui
+{
+    /// <summary>
+    /// The invoke delegate.
+    /// </summary>
+     internal delegate void InvokeDelegate();
+}
