@@ -96,20 +96,22 @@ namespace DTM5700IS.Ui.ViewModel.Commands
                 return;
             }
 
+            EditContext editContext = _activeEditContext;
+
             // The progress view is shown before the commit starts. Every path, whether a
             // synchronous failure or the callback, hides it again.
-            this._activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
+            editContext.DeviceUiHostViewModel.IsShowProgressView = true;
 
             try
             {
-                // The callback may run on another thread and reads _activeEditContext at that
-                // time, not the context captured when Execute was called.
-                _activeEditContext.BeginCommit(
+                // The callback may run on another thread, so it uses the context that Execute
+                // started with, even if the active context changes or the command is disposed.
+                editContext.BeginCommit(
                     asyncResult =>
                     {
                         try
                         {
-                            _activeEditContext.EndCommit(asyncResult);
+                            editContext.EndCommit(asyncResult);
                         }
                         catch (Exception ex)
                         {
@@ -117,14 +119,14 @@ namespace DTM5700IS.Ui.ViewModel.Commands
                         }
                         finally
                         {
-                            this._activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                            editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                         }
                     }, null);
             }
             catch (Exception ex)
             {
                 _Log.Error( string.Format("ApplyCommand::Execute:EditContext's BeginCommit is failed \n {0}",ex.ToString()));
-                this._activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                editContext.DeviceUiHostViewModel.IsShowProgressView = false;
             }
 
             _Log.Info("ApplyCommand (-)  Execute");

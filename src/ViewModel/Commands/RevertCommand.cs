@@ -98,20 +98,21 @@ namespace DTM5700IS.Ui.ViewModel.Commands
                 return;
             }
 
+            EditContext editContext = _activeEditContext;
+
             // The progress view is set before the revert begins. It is cleared either in the
             // callback's finally block or in the catch when BeginRevert throws synchronously.
-            this._activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;            
+            editContext.DeviceUiHostViewModel.IsShowProgressView = true;            
 
             try
             {
-                // The completion callback reads _activeEditContext when it runs. If the context
-                // changed or was disposed in between, EndRevert is called on a different object or
-                // on null.
-                _activeEditContext.BeginRevert(asyncResult =>
+                // The completion callback uses the context that Execute started with, even if the
+                // active context changed or the command was disposed in between.
+                editContext.BeginRevert(asyncResult =>
                 {
                     try
                     {
-                        _activeEditContext.EndRevert(asyncResult);
+                        editContext.EndRevert(asyncResult);
                     }
                     catch (Exception ex)
                     {
@@ -119,14 +120,14 @@ namespace DTM5700IS.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        this._activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
                 }, null);
             }
             catch (Exception ex)
             {
                 _Log.Error( string.Format("RevertCommand::Execute:EditContext's BeginRevert is failed \n {0}",ex.ToString()));
-                this._activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                editContext.DeviceUiHostViewModel.IsShowProgressView = false;
             }
 
             _Log.Info("RevertCommand (-) Execute");
