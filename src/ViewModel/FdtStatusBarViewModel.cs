@@ -251,6 +251,13 @@ namespace DTM5700IS.Ui.ViewModel
             // UpdateStatusBarInfo reads _DtmInfo.StateMachine without a null check, so dtmInfo
             // must not be null.
             UpdateStatusBarInfo();
+
+            if (_EditContextManager != null)
+            {
+                // Subscribed once here, not in UpdateStatusBarInfo, which runs on every refresh;
+                // Dispose removes this one subscription.
+                this._EditContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
+            }
         }
 
         public void UpdateStatusBarInfo()
@@ -294,13 +301,6 @@ namespace DTM5700IS.Ui.ViewModel
             // Health always restarts at Intermediate here, so each refresh hides the last reported
             // health until a new status arrives.
             UpdateDeviceStatus((int)DeviceHealthStatus.Intermediate);
-
-            if (_EditContextManager != null)
-            {
-                // This subscribes again on every call. Calling UpdateStatusBarInfo more than once
-                // adds the handler more than once, and Dispose removes only one subscription.
-                this._EditContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
-            }
         }
 
         /// <summary>
