@@ -571,6 +571,12 @@ namespace DTM5700IS.Ui.ViewModel
                     this._EditContextManager = null;
                 }
 
+                if (_ActiveEditContext != null)
+                {
+                    _ActiveEditContext.Changed -= OnEditContextChanged;
+                    _ActiveEditContext = null;
+                }
+
                 this.CommStatusIcon = null;
                 this.ChangesInDevice = null;
                 this.DirectMode = null;
