@@ -165,11 +165,15 @@ namespace DTM5700IS.Ui.View
                     if (downloadedPacakges.Count() != 0)
                     {
                         // Only the first file ending exactly in ".xaml" is merged; the comparison
-                        // is case-sensitive and other files are ignored.
+                        // is case-sensitive. Without one, the standard theme is merged.
                         downloadedPackage = downloadedPacakges.Where((package) => Path.GetExtension(package).Equals(".xaml")).FirstOrDefault();
                         if (!string.IsNullOrEmpty(downloadedPackage))
                         {
                             this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri(downloadedPackage, UriKind.Absolute) });
+                        }
+                        else
+                        {
+                            this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/DTM5700IS.Ui;Component/Theme/StandardTheme.xaml") });
                         }
                     }
                     else
