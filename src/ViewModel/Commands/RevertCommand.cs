@@ -18,12 +18,11 @@ namespace DTM5700IS.Ui.ViewModel.Commands
     internal class RevertCommand : ICommand, IDisposable
     {
         #region constructor
-        public RevertCommand(Dispatcher dispatcher, EditContextManager deviceUiHostViewModel, ILogger _Log)
+        public RevertCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger _Log)
         {
-            this.deviceUiHostViewModel = deviceUiHostViewModel;
-            // The constructor parameter is an edit context manager despite its name. It must be
-            // non-null, because it is dereferenced here.
-            this.deviceUiHostViewModel.ActiveEditContextChanged += ActiveEditContextChanged;
+            this.editContextManager = editContextManager;
+            // The manager must not be null, since it is dereferenced here.
+            this.editContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
             this.dispatcher = dispatcher;
             this._Log = _Log;
         }
@@ -136,7 +135,7 @@ namespace DTM5700IS.Ui.ViewModel.Commands
 
         #region Private Fields
 
-        private EditContextManager deviceUiHostViewModel;
+        private EditContextManager editContextManager;
 
         private Dispatcher dispatcher;
 
@@ -160,10 +159,10 @@ namespace DTM5700IS.Ui.ViewModel.Commands
         {
             if (isDisposable)
             {
-                if (deviceUiHostViewModel != null)
+                if (editContextManager != null)
                 {
-                    deviceUiHostViewModel.ActiveEditContextChanged -= ActiveEditContextChanged;
-                    deviceUiHostViewModel = null;
+                    editContextManager.ActiveEditContextChanged -= ActiveEditContextChanged;
+                    editContextManager = null;
                 }
 
                 if (_activeEditContext != null)
