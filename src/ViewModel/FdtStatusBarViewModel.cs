@@ -363,7 +363,7 @@ namespace DTM5700IS.Ui.ViewModel
 
                 // NotConnected is shown to the user as "Disconnected". All other status values are
                 // shown unchanged.
-                CommunicationStatus = status == CommunicationStatusConst.NotConnected ? "Disconnected" : status;
+                CommunicationStatus = status == CommunicationStatusConst.NotConnected ? CommunicationStatusConst.Disconnected : status;
                 CommStatusIcon = this.GetCommStatusIcon(status);
             }
             else
